@@ -1,6 +1,9 @@
 // Stand-in of the Kactus application server, which can't be had here: it hosts the contract
 // IKBeCalacWCF with WCF's ServiceHost on loopback, for KBeCalacBD's example and tests.
 // Its answers are computed from what it receives; it keeps the providers' data in memory.
+// Under Mono, WCF leaves out the known types that the contract declares on its operations, so an
+// object[] can't cross where the contract says object: AS_DataRequest answers its items joined
+// with commas, and a MIDAS data packet is best sent as a byte array, as Delphi sends it.
 // Run: mono KBeCalacWCF.exe port user password
 using System;
 using System.Collections.Generic;
@@ -73,15 +76,14 @@ namespace KBeCalacWCF
             LoggedIn();
             object records;
             data.TryGetValue(ProviderName, out records);
-            object[] rows = records as object[];
-            RecsOut = rows == null ? 0 : rows.Length;
+            RecsOut = records == null ? 0 : (records as object[] ?? new object[] { records }).Length;
             return records;
         }
 
         public object AS_DataRequest(string ProviderName, object[] Data)
         {
             LoggedIn();
-            return Data;
+            return string.Join(",", Data);
         }
 
         public object AS_GetProviderNames()
