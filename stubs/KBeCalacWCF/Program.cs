@@ -36,9 +36,9 @@ namespace KBeCalacWCF
 
         static void Main(string[] args)
         {
-            using (Open(int.Parse(args[0]), args[1], args[2]))
+            using (ServiceHost host = Open(int.Parse(args[0]), args[1], args[2]))
             {
-                Console.WriteLine("KBeCalacWCF listening on net.tcp://localhost:" + args[0] + "/" + typeof(IKBeCalacWCF).Name);
+                Console.WriteLine("KBeCalacWCF listening on " + host.Description.Endpoints[0].Address);
                 Thread.Sleep(Timeout.Infinite);
             }
         }
