@@ -27,7 +27,7 @@ namespace KBeCalacWCF
             KBeCalacService.user = user;
             KBeCalacService.password = password;
             ServiceHost host = new ServiceHost(typeof(KBeCalacService));
-            host.AddServiceEndpoint(typeof(IKBeCalacWCF), new NetTcpBinding(SecurityMode.None),
+            host.AddServiceEndpoint(typeof(IKBeCalacWCF), new NetTcpBinding(SecurityMode.Transport),
                 "net.tcp://127.0.0.1:" + port + "/" + typeof(IKBeCalacWCF).Name);
             host.Description.Behaviors.Find<ServiceDebugBehavior>().IncludeExceptionDetailInFaults = true;
             host.Open();
