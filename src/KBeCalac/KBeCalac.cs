@@ -9,7 +9,7 @@ namespace KBeCalacBD
     [ComVisibleAttribute(true), Guid("9BD18590-DC56-4FCD-83ED-64110DBDC4A3")]
     public interface IKBeCalac
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string host, string port);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         DateTime BuscarFechaServidor();
@@ -28,8 +28,8 @@ namespace KBeCalacBD
         object g_data_in;
         object g_data_out;
         string g_Txterror;
-        string g_valueA;
-        string g_valueB;
+        string g_host;
+        string g_port;
         string Message = @"Su Sesión ha expirado, por favor ingrese nuevamente";
 
         #region Constructores
@@ -265,17 +265,17 @@ namespace KBeCalacBD
         #region server kactusBase
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
 
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) != 0)
                 throw new COMException(g_Txterror);
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
-            ServiceWrapper<IKBeCalacWCF> sw = new ServiceWrapper<IKBeCalacWCF>(valueA, valueB);
+            g_host = host;
+            g_port = port;
+            ServiceWrapper<IKBeCalacWCF> sw = new ServiceWrapper<IKBeCalacWCF>(host, port);
             com = sw.Channel;
         }
 
