@@ -46,13 +46,11 @@ namespace KBeCalacBD
         public Object AS_ApplyUpdates(String ProviderName, Object Delta, Int32 MaxErrors, out Int32 ErrorCount, ref Object OwnerData)
         {
             object _RT;
-            bool lineaActiva = true;
 
             try
             {
                 _RT = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out  ErrorCount, ref OwnerData);
-                lineaActiva = _RT != null;
-                return lineaActiva == false? DBNull.Value: _RT;
+                return _RT == null ? DBNull.Value : _RT;
             }
             catch (FaultException ex)
             {
@@ -64,8 +62,7 @@ namespace KBeCalacBD
                 InicializaServer();
                 _RT = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out  ErrorCount, ref OwnerData);
 
-                lineaActiva = _RT != null;
-                return lineaActiva == false ? DBNull.Value : _RT;
+                return _RT == null ? DBNull.Value : _RT;
 
             }
             catch (TimeoutException ex)
@@ -92,7 +89,7 @@ namespace KBeCalacBD
             else
             {
                 arobj = new Object[1];
-                arobj[0] = (Object)Params;
+                arobj[0] = Params;
             }
             try
             {
@@ -452,12 +449,10 @@ namespace KBeCalacBD
         public int GenerarRMT(object pDataIN)
         {
             object[] pDataIn;
-            int valor;
             try
             {
                 pDataIn = (Object[])pDataIN;
-                valor = com.GenerarRMT(pDataIn);
-                return valor;
+                return com.GenerarRMT(pDataIn);
 
             }
             catch (FaultException e)
@@ -468,8 +463,7 @@ namespace KBeCalacBD
             {
                 InicializaServer();
                 pDataIn = (Object[])pDataIN;
-                valor = com.GenerarRMT(pDataIn);
-                return valor;
+                return com.GenerarRMT(pDataIn);
 
 
             }
